@@ -33,3 +33,17 @@ public interface IStorageManager
     /// </summary>
     public Task WriteFile(string id, Stream data, long length = -1);
 }
+
+/// <summary>
+/// Describes where a storage manager keeps its files.
+/// </summary>
+public interface IStorageInfo
+{
+}
+
+/// <summary>
+/// A storage manager that encrypts on write and decrypts on read.
+/// </summary>
+public interface ICryptoStorageManager<T> : IStorageManager<T> where T : IStorageInfo
+{
+}
