@@ -12,9 +12,8 @@ namespace Privivio.Storage.Tests;
 
 public class StorageTests
 {
-    private static ServiceProvider Provider(ServiceLifetime lifetime = ServiceLifetime.Transient) => new ServiceCollection()
-        .RegisterCryptoStorageManagerService<FolderStorageInfo, FolderStorageManager, AesCryptographyInfo>(lifetime)
-        .BuildServiceProvider();
+    private static IServiceCollection Services(ServiceLifetime lifetime = ServiceLifetime.Transient) =>
+        new ServiceCollection().RegisterCryptoStorageManagerService<FolderStorageInfo, FolderStorageManager, AesCryptographyInfo>(lifetime);
 
     private static ICryptoStorageManager<FolderStorageInfo> Crypto(ServiceProvider provider) =>
         provider.GetRequiredService<ICryptoStorageManager<FolderStorageInfo>>();
@@ -25,7 +24,7 @@ public class StorageTests
     [Fact]
     public async Task WriteFileStoresEncryptedBytes()
     {
-        var provider = Provider();
+        var provider = Services().BuildServiceProvider();
         await Write(Crypto(provider), "stored", "secret text");
 
         var stored = new MemoryStream();
@@ -36,7 +35,7 @@ public class StorageTests
     [Fact]
     public async Task ReadFileDecryptsEachFileInBothForms()
     {
-        var provider = Provider();
+        var provider = Services().BuildServiceProvider();
         foreach (var (id, text) in new[] { ("empty", ""), ("second", "second text") })
         {
             await Write(Crypto(provider), id, text);
@@ -54,7 +53,7 @@ public class StorageTests
     [Fact]
     public async Task ExistenceDeleteAndStorageInfoPassThrough()
     {
-        var provider = Provider(ServiceLifetime.Singleton);
+        var provider = Services(ServiceLifetime.Singleton).BuildServiceProvider();
         var crypto = Crypto(provider);
         await Write(crypto, "deleted", "text");
 
@@ -67,8 +66,7 @@ public class StorageTests
     [Fact]
     public void RegisterCryptoStorageManagerServiceUsesOneLifetime()
     {
-        var services = new ServiceCollection()
-            .RegisterCryptoStorageManagerService<FolderStorageInfo, FolderStorageManager, AesCryptographyInfo>(ServiceLifetime.Scoped);
+        var services = Services(ServiceLifetime.Scoped);
 
         Assert.Equal(4, services.Count);
         Assert.All(services, service => Assert.Equal(ServiceLifetime.Scoped, service.Lifetime));
