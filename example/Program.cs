@@ -16,7 +16,8 @@ var plain = provider.GetRequiredService<IStorageManager>();
 for (var i = 0; i < args.Length; i++)
 {
     var id = $"file{i}";
-    await crypto.WriteFile(id, new MemoryStream(Encoding.UTF8.GetBytes(args[i])));
+    var data = Encoding.UTF8.GetBytes(args[i]);
+    await crypto.WriteFile(id, new MemoryStream(data), data.Length);
 
     var stored = new MemoryStream();
     await plain.ReadFile(id, stored);

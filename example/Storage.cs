@@ -44,6 +44,8 @@ public class FolderStorageManager(FolderStorageInfo storageInfo) : IStorageManag
         Directory.CreateDirectory(storageInfo.Folder);
         await using var file = File.Create(PathOf(id));
         await data.CopyToAsync(file);
+        // A given length is kept as the file's size, as an upload's content length would be.
+        if (length >= 0) file.SetLength(length);
     }
 }
 

@@ -19,7 +19,7 @@ public class StorageTests
         provider.GetRequiredService<ICryptoStorageManager<FolderStorageInfo>>();
 
     private static Task Write(IStorageManager manager, string id, string text) =>
-        manager.WriteFile(id, new MemoryStream(Encoding.UTF8.GetBytes(text)));
+        manager.WriteFile(id, new MemoryStream(Encoding.UTF8.GetBytes(text)), Encoding.UTF8.GetByteCount(text));
 
     [Fact]
     public async Task WriteFileStoresEncryptedBytes()

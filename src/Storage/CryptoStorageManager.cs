@@ -36,12 +36,12 @@ public class CryptoStorageManager<T, TCryptoConfig>(IStorageManager<T> storageMa
     // decrypt
     public async Task<Stream> ReadFile(string id)
     {
-        // open crypto stream
-        var cryptedStream = await storageManager.ReadFile(id);
-
         // The transform is fetched per id, so each file can use its own key or IV; the decryptor
         // must match the encryptor that was used for the same id.
         var decryptor = await cryptographyConfig.GetDecryptor(id);
+
+        // open crypto stream
+        var cryptedStream = await storageManager.ReadFile(id);
         // The caller owns the returned stream; disposing it also disposes the underlying storage
         // stream.
         var cryptedData = new CryptoStream(cryptedStream, decryptor, CryptoStreamMode.Read);
@@ -70,6 +70,7 @@ public class CryptoStorageManager<T, TCryptoConfig>(IStorageManager<T> storageMa
             CryptoStreamMode.Read
         );
 
-        await storageManager.WriteFile(id, cryptoData, length);
+        // The ciphertext length can differ from the plaintext length, so no length is given.
+        await storageManager.WriteFile(id, cryptoData);
     }
 }
