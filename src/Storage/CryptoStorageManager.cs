@@ -44,9 +44,7 @@ public class CryptoStorageManager<T, TCryptoConfig>(IStorageManager<T> storageMa
         var cryptedStream = await storageManager.ReadFile(id);
         // The caller owns the returned stream; disposing it also disposes the underlying storage
         // stream.
-        var cryptedData = new CryptoStream(cryptedStream, decryptor, CryptoStreamMode.Read);
-
-        return cryptedData;
+        return new CryptoStream(cryptedStream, decryptor, CryptoStreamMode.Read);
     }
 
     public async Task ReadFile(string id, Stream outputStream)
