@@ -52,8 +52,8 @@ public class CryptoStorageManager<T, TCryptoConfig>(IStorageManager<T> storageMa
         await using (var cryptedStream = await storageManager.ReadFile(id))
         {
             // Both streams are disposed here, but outputStream is left open for the caller.
-            await using (var cryptedData = new CryptoStream(cryptedStream, await cryptographyConfig.GetDecryptor(id), CryptoStreamMode.Read))
-                await cryptedData.CopyToAsync(outputStream);
+            await using (var decryptedData = new CryptoStream(cryptedStream, await cryptographyConfig.GetDecryptor(id), CryptoStreamMode.Read))
+                await decryptedData.CopyToAsync(outputStream);
         }
     }
 
